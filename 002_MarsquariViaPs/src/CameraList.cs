@@ -80,8 +80,11 @@ namespace Mars.quariVia.Ps
                     }
                     else
                     {
+                        CameraInfo info;
+                        try { info = new CameraInfo(OpenDevice(allDevices[i]), currentCamName); }
+                        catch (CameraInfo.UnknownDevice) { continue; }
                         cameraFound = true;
-                        cameras[currentCamName] = new CameraInfo(OpenDevice(allDevices[i]), currentCamName);
+                        cameras[currentCamName] = info;
 
                         Log.Info("New camera connected");
                         Log.InfoFormat("    {0}", cameras[currentCamName].Name);

@@ -7,7 +7,7 @@ using Mars.Common;
 using Mars.Common.Logging;
 using Mars.Common.Tools;
 using Mars.quariVia.Ps.Camera;
-using Mars.quariVia.Ps.Camera.ParametersData;
+using static Mars.quariVia.Ps.Camera.ParametersData;
 
 namespace Mars.quariVia.Ps
 {

@@ -106,7 +106,7 @@ namespace Mars.quariVia.Ps.Camera
         {
             ParametersData.ShootingMode md = ParametersData.ShootingMode.UNKNOWN;
 
-            uint mode = readPropety(shootingModeNum);
+            uint mode = (uint)readPropety(shootingModeNum);
             switch(mode)
             {
                 case 0x8000:

@@ -1,0 +1,8 @@
+using System.Windows.Forms;
+
+namespace Mars.Common.Controls
+{
+	public class MenuItemSeparator : ToolStripSeparator
+	{
+	}
+}

@@ -1,0 +1,8 @@
+namespace Mars.quariVia.Core.Processing
+{
+	public enum CaptureResult
+	{
+		Success,
+		CameraProcessingFailed
+	}
+}

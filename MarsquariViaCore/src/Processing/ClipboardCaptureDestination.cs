@@ -1,0 +1,21 @@
+using System.Drawing;
+using System.Threading;
+using System.Windows.Forms;
+
+namespace Mars.quariVia.Core.Processing
+{
+	/// <summary>
+	/// Puts the shot on the clipboard
+	/// </summary>
+	public class ClipboardCaptureDestination : ICaptureDestination
+	{
+		public void Put(Bitmap image)
+		{
+			// the clipboard needs a single-threaded apartment
+			var thread = new Thread(() => Clipboard.SetImage(image));
+			thread.SetApartmentState(ApartmentState.STA);
+			thread.Start();
+			thread.Join();
+		}
+	}
+}
