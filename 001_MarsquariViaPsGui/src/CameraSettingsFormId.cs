@@ -103,7 +103,7 @@ namespace Mars.quariVia.Ps.Gui
 			if (this.camera.ParametersData.Resolution_Camera == 0 || this.camera.ParametersData.Resolution_Camera == 1) {
 				if (this.camera.ParametersData.ImageQuality_Gui == "Superfine") {
 					this.cbImageQuality.SelectedItem = "Fine";
-					this.camera.SetParam(ParametersData.ParametersId.ImageQuality, this.cbImageQuality.SelectedItem.ToString());
+					this.camera.SetParam(ParametersData.ParametersId.ImageQuality_id, this.cbImageQuality.SelectedItem.ToString());
 				}
 
 				this.cbImageQuality.Items.Remove("Superfine");
@@ -147,7 +147,7 @@ namespace Mars.quariVia.Ps.Gui
 				return;
 			}
 
-			this.camera.SetParam(ParametersData.ParametersId.Resolution, this.cbResolution.SelectedItem.ToString());
+			this.camera.SetParam(ParametersData.ParametersId.Resolution_id, this.cbResolution.SelectedItem.ToString());
 		}
 
 		private void cbImageQuality_SelectedIndexChanged(object sender, EventArgs e)
@@ -156,7 +156,7 @@ namespace Mars.quariVia.Ps.Gui
 				return;
 			}
 
-			this.camera.SetParam(ParametersData.ParametersId.ImageQuality, this.cbImageQuality.SelectedItem.ToString());
+			this.camera.SetParam(ParametersData.ParametersId.ImageQuality_id, this.cbImageQuality.SelectedItem.ToString());
 		}
 
 		private void cbWhiteBalance_SelectedIndexChanged(object sender, EventArgs e)
@@ -165,7 +165,7 @@ namespace Mars.quariVia.Ps.Gui
 				return;
 			}
 
-			this.camera.SetParam(ParametersData.ParametersId.WhiteBalance, this.cbWhiteBalance.SelectedItem.ToString());
+			this.camera.SetParam(ParametersData.ParametersId.WhiteBalance_id, this.cbWhiteBalance.SelectedItem.ToString());
 		}
 
 		private void cbFlashMode_SelectedIndexChanged(object sender, EventArgs e)
@@ -174,7 +174,7 @@ namespace Mars.quariVia.Ps.Gui
 				return;
 			}
 
-			this.camera.SetParam(ParametersData.ParametersId.FlashMode, this.cbFlashMode.SelectedItem.ToString());
+			this.camera.SetParam(ParametersData.ParametersId.FlashMode_id, this.cbFlashMode.SelectedItem.ToString());
 		}
 
 		private void LoadZoom()
@@ -183,7 +183,7 @@ namespace Mars.quariVia.Ps.Gui
 				return;
 			}
 
-			this.camera.SetParam(ParametersData.ParametersId.Zoom, this.tbZoom.Value);
+			this.camera.SetParam(ParametersData.ParametersId.Zoom_id, this.tbZoom.Value);
 			this.UpdateZoomLabel();
 		}
 
@@ -225,8 +225,8 @@ namespace Mars.quariVia.Ps.Gui
 			if (!this.isAcceptUserInput)
 				return;
 
-			this.camera.SetParam(ParametersData.ParametersId.RedEyeLamp, this.cbRedEyeCorr.SelectedItem.ToString());
-			this.camera.SetParam(ParametersData.ParametersId.FlashEyeCorrectionLamp, this.cbRedEyeCorr.SelectedItem.ToString());
+			this.camera.SetParam(ParametersData.ParametersId.RedEyeLamp_id, this.cbRedEyeCorr.SelectedItem.ToString());
+			this.camera.SetParam(ParametersData.ParametersId.RedEyeComp_id, this.cbRedEyeCorr.SelectedItem.ToString());
 		}
 
 		private void cbFlashPower_SelectedIndexChanged(object sender, EventArgs e)
@@ -234,7 +234,7 @@ namespace Mars.quariVia.Ps.Gui
 			if (!this.isAcceptUserInput)
 				return;
 
-			this.camera.SetParam(ParametersData.ParametersId.FlashPower, cbFlashPower.SelectedItem.ToString());
+			this.camera.SetParam(ParametersData.ParametersId.FlashPower_id, cbFlashPower.SelectedItem.ToString());
 		}
 
 		protected override bool ProcessCmdKey(ref Message msg, Keys keyData)

@@ -20,7 +20,7 @@ namespace Mars.quariVia.Ps.Gui
 
 		private static Type GetCameraSettingsFormType()
 		{
-			return typeof(CameraSettingsForm);
+			return typeof(CameraSettingsFormId);
 		}
 	}
 }

@@ -33,6 +33,8 @@ namespace Mars.quariVia.Ps.Gui
 		{
 			base.OnClosing(e);
 
+			if (DialogResult == DialogResult.Cancel) LoadSettings(); // Mono closes a dialog before the Cancel button's Click
+
 			var result = ValidateHotKeys();
 
 			e.Cancel = !result;

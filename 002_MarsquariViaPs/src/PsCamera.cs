@@ -512,8 +512,8 @@ namespace Mars.quariVia.Ps
 
         public override void Start()
         {
-            supervisorLoopThread.Start();
             previewDecodeThread.Start();
+            supervisorLoopThread.Start();
         }
 
         public override void Stop()

@@ -55,10 +55,10 @@ namespace quariViaPs.Tests
 		[Fact]
 		public void Connect_WaitsForRecMode_SendsSavedSettings_ReportsCameraInfo()
 		{
-			SetPsSetting("CPWhiteBalance", "Cloudy");
 			using (var rig = new PsRig(SX430))
 			{
-				rig.Camera(SX430).Mode = 0;
+				SetPsSetting("CPWhiteBalance", "Cloudy");
+				PsRig.Camera(SX430).Mode = 0;
 				string connected = null;
 				rig.Controller.CameraConnected += (s, e) => connected = e.Data;
 
@@ -67,15 +67,14 @@ namespace quariViaPs.Tests
 				System.Threading.Thread.Sleep(500);
 				Assert.Equal("", rig.Model());
 
-				rig.Camera(SX430).Mode = 1;
-				PsRig.WaitUntil(() => rig.Camera(SX430).GetProperty(283) == 3);
+				PsRig.Camera(SX430).Mode = 1;
+				PsRig.WaitUntil(() => PsRig.Camera(SX430).GetProperty(283) == 3);
 
 				string model, firmware, module;
 				rig.Controller.Camera.GetCameraInfo(out model, out firmware, out module);
 				Assert.Equal(new[] { SX430, "GM1.00A", "2.1.5" }, new[] { model, firmware, module });
 				Assert.Equal(rig.List.Get().Single().ID, Mars.quariVia.Core.Properties.Settings.Default.CameraName);
 			}
-			SetPsSetting("CPWhiteBalance", "");
 		}
 
 		[Fact]
@@ -136,7 +135,6 @@ namespace quariViaPs.Tests
 				PsRig.WaitUntil(() => camera.GetProperty(230) == 3);
 				PsRig.WaitUntil(() => PsSetting("CPResolution") == "Medium 2 (2048x1536)");
 			}
-			SetPsSetting("CPResolution", "");
 		}
 
 		[Fact]
@@ -151,7 +149,6 @@ namespace quariViaPs.Tests
 				PsRig.WaitUntil(() => camera.Zoom == 14);
 				PsRig.WaitUntil(() => rig.Controller.Zoom == 7);
 			}
-			SetPsSetting("CPZoom", 0);
 		}
 
 		[Fact]
@@ -177,7 +174,7 @@ namespace quariViaPs.Tests
 		{
 			using (var rig = new PsRig(SX430, IXUS185, A1400))
 			{
-				rig.Camera(SX430).PSmVersion = "2.1.3";
+				PsRig.Camera(SX430).PSmVersion = "2.1.3";
 				rig.Controller.ConnectCamera(rig.List.Get().First(c => c.Name == SX430));
 				Assert.Equal(CameraError.OldPSModule, PsRig.Take(rig.Errors));
 				PsRig.Take(rig.Disconnects);
@@ -221,7 +218,6 @@ namespace quariViaPs.Tests
 				profiles.LoadProfile("tungsten");
 				PsRig.WaitUntil(() => camera.GetProperty(283) == 4);
 			}
-			SetPsSetting("CPWhiteBalance", "");
 		}
 
 		private static bool IsClose(Color expected, Color actual)

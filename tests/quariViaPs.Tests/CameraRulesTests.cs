@@ -60,7 +60,7 @@ namespace quariViaPs.Tests
 
 			using (var rig = new PsRig("Canon PowerShot SX430IS"))
 			{
-				rig.Camera("Canon PowerShot SX430IS").BatteryRaw = 3300;
+				PsRig.Camera("Canon PowerShot SX430IS").BatteryRaw = 3300;
 				StandInCamera camera = rig.Connect("Canon PowerShot SX430IS");
 				Assert.Equal(ParametersData.BatteryLevel.Critical, rig.Controller.BatteryLevel);
 

@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Concurrent;
+using System.ComponentModel;
+using System.Configuration;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using LibUsbDotNet.StandIn;
 using Mars.Common;
@@ -9,6 +12,8 @@ using Mars.quariVia.Core;
 using Mars.quariVia.Core.Processing;
 using Mars.quariVia.Ps;
 using Mars.quariVia.Ps.Camera;
+using Mars.quariVia.Ps.Gui;
+using CoreSettings = Mars.quariVia.Core.Properties.Settings;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -30,20 +35,18 @@ namespace quariViaPs.Tests
 		public readonly BlockingCollection<CameraError> Errors = new BlockingCollection<CameraError>();
 		public ParametersData.ManualExpositionSupportLevel ManualExposition;
 
+		/// <summary>
+		/// Points the data folder at a temporary folder, once for all tests
+		/// </summary>
 		static PsRig()
 		{
 			AppInfo.DataDir = Path.Combine(Path.GetTempPath(), "quariViaPs.Tests", Guid.NewGuid().ToString());
-			Mars.quariVia.Core.Properties.Settings.Default.CaptureFolder = Path.Combine(AppInfo.DataDir, "Captures");
-			new PSModuleAppSettings();
 		}
 
 		public PsRig(params string[] products)
 		{
-			foreach (StandInCamera camera in StandInUsb.Cameras)
-				StandInUsb.Unplug(camera);
-			foreach (string product in products)
-				StandInUsb.Plug(product);
-
+			ResetSettings();
+			PlugOnly(products);
 			List = new CameraList();
 			Controller = new ApplicationController(Worker) { CameraErrorHandler = this };
 			Controller.Initialize();
@@ -51,7 +54,31 @@ namespace quariViaPs.Tests
 			Controller.CaptureCompleted += (s, e) => Captures.Add(e.Data);
 		}
 
-		public StandInCamera Camera(string product)
+		/// <summary>
+		/// Puts the settings of the frame and of both modules back to their defaults
+		/// </summary>
+		public static void ResetSettings()
+		{
+			foreach (ApplicationSettingsBase settings in new[] { new PSModuleAppSettings().ModuleSettings, new PSGuiModuleAppSettings().ModuleSettings, CoreSettings.Default })
+			{
+				foreach (SettingsProperty property in settings.Properties)
+					settings[property.Name] = TypeDescriptor.GetConverter(property.PropertyType).ConvertFromInvariantString((string)property.DefaultValue);
+			}
+			CoreSettings.Default.CaptureFolder = Path.Combine(AppInfo.DataDir, "Captures");
+		}
+
+		/// <summary>
+		/// Unplugs every stand-in camera and plugs in these ones
+		/// </summary>
+		public static void PlugOnly(params string[] products)
+		{
+			foreach (StandInCamera camera in StandInUsb.Cameras)
+				StandInUsb.Unplug(camera);
+			foreach (string product in products)
+				StandInUsb.Plug(product);
+		}
+
+		public static StandInCamera Camera(string product)
 		{
 			return StandInUsb.Cameras.First(c => c.ProductString == product);
 		}
@@ -73,12 +100,12 @@ namespace quariViaPs.Tests
 			return model;
 		}
 
-		public static void WaitUntil(Func<bool> condition)
+		public static void WaitUntil(Func<bool> condition, [CallerLineNumber] int line = 0)
 		{
 			DateTime end = DateTime.Now + Timeout;
 			while (!condition())
 			{
-				Assert.True(DateTime.Now < end, "Timed out");
+				Assert.True(DateTime.Now < end, "Timed out waiting at line " + line);
 				Thread.Sleep(20);
 			}
 		}

@@ -11,8 +11,8 @@ namespace Mars.quariVia.Core.Processing
 	{
 		public void Put(Bitmap image)
 		{
-			// the clipboard needs a single-threaded apartment
-			var thread = new Thread(() => Clipboard.SetImage(image));
+			// the clipboard needs a single-threaded apartment, and keeps its own copy of the image
+			var thread = new Thread(() => Clipboard.SetImage(new Bitmap(image)));
 			thread.SetApartmentState(ApartmentState.STA);
 			thread.Start();
 			thread.Join();
