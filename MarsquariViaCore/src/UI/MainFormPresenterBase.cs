@@ -235,7 +235,8 @@ namespace Mars.quariVia.Core.UI
 
 		private void ConnectCamera()
 		{
-			ICameraInfo camera = CameraList.Get().FirstOrDefault(info => info.ID == Settings.Default.CameraName) ?? CameraList.Get().FirstOrDefault();
+			var cameras = CameraList.Get();
+			ICameraInfo camera = cameras.FirstOrDefault(info => info.ID == Settings.Default.CameraName) ?? cameras.FirstOrDefault();
 			if (camera != null)
 			{
 				Controller.ConnectCamera(camera);
