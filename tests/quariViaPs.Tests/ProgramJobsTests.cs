@@ -138,10 +138,13 @@ namespace quariViaPs.Tests
 			{
 				StandInCamera camera = PsRig.Camera(SX430);
 				var ps = new Mars.quariVia.Ps.PSModuleAppSettings().ModuleSettings;
+				Mars.quariVia.Ps.ApplicationController controller = program.ZoomControl.Controller;
+				int notified = -1;
+				controller.CameraPropertyChanged.Subscribe(_ => notified = controller.Zoom);
 				Action<int> zoomed = zoom =>
 				{
-					PsRig.WaitUntil(() => camera.Zoom == zoom && (int)ps["CPZoom"] == zoom);
-					program.Ui(() => { }); // the zoom control has followed the camera
+					PsRig.WaitUntil(() => camera.Zoom == zoom && (int)ps["CPZoom"] == zoom && notified == zoom);
+					program.Ui(() => { }); // the zoom control has followed the camera's notice
 				};
 				Action<Form, Keys, int> press = (form, keys, zoom) =>
 				{

@@ -84,12 +84,14 @@ namespace quariViaPs.Tests
 		}
 
 		/// <summary>
-		/// Connects the camera and waits until its parameters are loaded
+		/// Connects the camera and waits for its first frame: the commands sent on connecting have been carried out
 		/// </summary>
 		public StandInCamera Connect(string product)
 		{
+			var framed = new ManualResetEventSlim();
+			Worker.NewFrame += (s, e) => framed.Set();
 			Controller.ConnectCamera(List.Get().First(c => c.Name == product));
-			WaitUntil(() => Model() != "");
+			WaitUntil(() => framed.IsSet);
 			return Camera(product);
 		}
 
