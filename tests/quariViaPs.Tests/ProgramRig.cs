@@ -70,6 +70,7 @@ namespace quariViaPs.Tests
 			});
 			PsRig.WaitUntil(() => FindForm<MainForm>() != null);
 			Form = FindForm<MainForm>();
+			Ui(() => { }); // the program has handled its Shown event (the first connect)
 			if (StandInUsb.Cameras.Count > 0)
 				PsRig.WaitUntil(() => Ui(() => Frame != null));
 		}
@@ -94,12 +95,20 @@ namespace quariViaPs.Tests
 
 		public T Ui<T>(Func<T> function)
 		{
-			return (T)Form.Invoke(function);
+			if (!Form.InvokeRequired)
+				return function();
+			IAsyncResult result = Form.BeginInvoke(function);
+			Assert.True(result.AsyncWaitHandle.WaitOne(PsRig.Timeout), "The UI thread did not answer");
+			return (T)Form.EndInvoke(result);
 		}
 
 		public void Ui(Action action)
 		{
-			Form.Invoke(action);
+			Ui<object>(() =>
+			{
+				action();
+				return null;
+			});
 		}
 
 		/// <summary>
@@ -161,11 +170,11 @@ namespace quariViaPs.Tests
 
 		private Form FindMessageBox()
 		{
-			return Ui(() => Application.OpenForms.Cast<Form>().FirstOrDefault(form => form.GetType().Name == "MessageBoxForm"));
+			return Ui(() => Application.OpenForms.Cast<Form>().LastOrDefault(form => form.GetType().Name == "MessageBoxForm"));
 		}
 
 		/// <summary>
-		/// Waits for the message boxes the program shows and closes them
+		/// Waits for the message boxes the program shows and closes them, the last opened first
 		/// </summary>
 		/// <returns>Their messages (as Mono's message box holds them)</returns>
 		public List<string> CloseMessageBoxes()
@@ -173,8 +182,10 @@ namespace quariViaPs.Tests
 			var messages = new List<string>();
 			Form box = null;
 			PsRig.WaitUntil(() => (box = FindMessageBox()) != null);
+			DateTime end = DateTime.Now + PsRig.Timeout;
 			while (box != null)
 			{
+				Assert.True(DateTime.Now < end, "The message boxes did not close");
 				FieldInfo text = box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
 				messages.Add(Ui(() => (string)text.GetValue(box)));
 				Ui(() => box.Close());
