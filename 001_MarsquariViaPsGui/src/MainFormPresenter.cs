@@ -136,7 +136,7 @@ namespace Mars.quariVia.Ps.Gui
 		{
 			if (IsCameraConnected)
 			{
-				zoomControl.Enabled = allowCameraOperations;
+				zoomControl.Enabled = allowCameraOperations && !Settings.Default.DisableManualZoom;
 			}
 			else
 			{

@@ -110,7 +110,7 @@ namespace Mars.quariVia.Ps.Gui
 
 		private void SetZoom(int zoom)
 		{
-			if (!controller.IsCameraConnected)
+			if (!Enabled || !controller.IsCameraConnected)
 			{
 				return;
 			}

@@ -73,11 +73,8 @@ namespace LibUsbDotNet.StandIn
         public string SymbolicName { get; }
         public bool IsPlugged { get { lock (sync) return plugged; } }
         public string PSmVersion { get { lock (sync) return psmVersion; } set { lock (sync) psmVersion = value; } }
-        public string FirmwareVersion { get { lock (sync) return firmwareVersion; } set { lock (sync) firmwareVersion = value; } }
         public int Mode { get { lock (sync) return mode; } set { lock (sync) mode = value; } } // 1 = rec
         public int BatteryRaw { get { lock (sync) return batteryRaw; } set { lock (sync) batteryRaw = value; } }
-        public int BatteryMax { get { lock (sync) return batteryMax; } set { lock (sync) batteryMax = value; } }
-        public int BatteryMin { get { lock (sync) return batteryMin; } set { lock (sync) batteryMin = value; } }
         public int Zoom { get { lock (sync) return zoom; } }
         public int AeAfUpdates { get { lock (sync) return aeAfUpdates; } } // UpdateAEAF commands received
         public int ObjectCount { get { lock (sync) return objects.Count; } }

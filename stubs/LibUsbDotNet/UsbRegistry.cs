@@ -70,7 +70,6 @@ namespace LibUsbDotNet.Main
     public enum ErrorCode
     {
         None = 0,
-        Success = None,
         IoTimedOut,
         DeviceNotFound,
         IoCancelled
@@ -83,7 +82,6 @@ namespace LibUsbDotNet.Main
 
     public enum WriteEndpointID
     {
-        Ep01 = 0x01,
         Ep02 = 0x02
     }
 }

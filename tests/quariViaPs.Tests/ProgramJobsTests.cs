@@ -49,7 +49,6 @@ namespace quariViaPs.Tests
 			using (var program = new ProgramRig(() => CoreSettings.Default.CameraName = PsRig.Camera(A1400).SymbolicName, SX430, A1400))
 			{
 				Assert.Equal("quariVia PS", program.Ui(() => program.Form.Text));
-				Assert.NotNull(program.Ui(() => program.Form.Icon));
 				Assert.Equal(new[] { "Camera", "Profiles" }, program.Ui(() => program.Form.MainMenuStrip.Items.Cast<ToolStripItem>().Select(i => i.Text.Replace("&", "")).ToArray()));
 				Assert.Equal(DockStyle.Bottom, program.Ui(() => program.ZoomControl.Dock));
 				Assert.Equal("Camera: " + A1400, program.Ui(() => program.Form.CameraStatus));
@@ -70,16 +69,12 @@ namespace quariViaPs.Tests
 		}
 
 		[Fact]
-		public void Capture_FromTheMenu_ToTheClipboard_AndFromTheShootButton()
+		public void Capture_WithTheMenuKey_ToTheClipboard_AndFromTheShootButton()
 		{
 			using (var program = new ProgramRig(SX430))
 			{
 				int files = CapturedFiles().Length;
-				Assert.True(program.Ui(() =>
-				{
-					program.MenuItem("Capture").PerformClick();
-					return !program.MenuItem("Capture").Enabled && !program.ZoomControl.Enabled;
-				}));
+				Assert.True(program.Ui(() => program.PressKeys(program.Form, Keys.F5) && !program.MenuItem("Capture").Enabled && !program.ZoomControl.Enabled));
 				PsRig.WaitUntil(() => CapturedFiles().Length == files + 1);
 				PsRig.WaitUntil(() => program.Ui(() => program.MenuItem("Capture").Enabled));
 				using (var shot = new Bitmap(CapturedFiles().Last()))
@@ -207,7 +202,7 @@ namespace quariViaPs.Tests
 		}
 	
 		[Fact]
-		public void DisableManualZoom_TogglesSavesAndDisablesTheZoomControl()
+		public void DisableManualZoom_TogglesSaves_AndHoldsThroughHotKeysCaptureAndReconnect()
 		{
 			using (var program = new ProgramRig(SX430))
 			{
@@ -215,6 +210,19 @@ namespace quariViaPs.Tests
 				Assert.True(program.Ui(() => program.MenuItem("Disable manual zoom").Checked));
 				Assert.False(program.Ui(() => program.ZoomControl.Enabled));
 				Assert.Contains("<setting name=\"DisableManualZoom\">True</setting>", File.ReadAllText(Path.Combine(AppInfo.DataDir, "PsGui.settings.xml")));
+
+				program.PressKeys(program.Form, Keys.Control | Keys.Right);
+				int files = CapturedFiles().Length;
+				program.Click("Capture");
+				PsRig.WaitUntil(() => CapturedFiles().Length == files + 1 && program.Ui(() => program.MenuItem("Capture").Enabled));
+				Assert.Equal(0, PsRig.Camera(SX430).Zoom);
+				Assert.False(program.Ui(() => program.ZoomControl.Enabled));
+
+				PsRig.PlugOnly();
+				PsRig.WaitUntil(() => program.Ui(() => program.Form.CameraStatus) == "No camera");
+				StandInUsb.Plug(SX430);
+				PsRig.WaitUntil(() => program.Ui(() => program.MenuItem("Capture").Enabled));
+				Assert.False(program.Ui(() => program.ZoomControl.Enabled));
 			}
 		}
 

@@ -159,13 +159,13 @@ namespace quariViaPs.Tests
 		}
 
 		/// <summary>
-		/// Presses keys as the form receives them
+		/// Presses keys as the form receives them (a key-down message to the form: the menus find their form from it)
 		/// </summary>
 		/// <returns>True when the form handled them</returns>
 		public bool PressKeys(Form form, Keys keys)
 		{
 			MethodInfo processCmdKey = form.GetType().GetMethod("ProcessCmdKey", BindingFlags.Instance | BindingFlags.NonPublic);
-			return Ui(() => (bool)processCmdKey.Invoke(form, new object[] { new Message(), keys }));
+			return Ui(() => (bool)processCmdKey.Invoke(form, new object[] { Message.Create(form.Handle, 0x100, (IntPtr)(int)keys, IntPtr.Zero), keys }));
 		}
 
 		private Form FindMessageBox()

@@ -218,10 +218,8 @@ namespace Mars.quariVia.Ps.Camera
         public int FlashComp_Camera { get { return GetCamera(ParametersId.FlashComp_id); } set { SetCamera(ParametersId.FlashComp_id, value); } }
         public string FlashComp_Gui { get { return GetGui(ParametersId.FlashComp_id, FlashCompList); } set { SetGui(ParametersId.FlashComp_id, FlashCompList, value); } }
 
-        public int Av_Camera { get { return GetCamera(ParametersId.Av_id); } set { SetCamera(ParametersId.Av_id, value); } }
         public string Av_Gui { get { return GetGui(ParametersId.Av_id, AvList); } set { SetGui(ParametersId.Av_id, AvList, value); } }
 
-        public int Tv_Camera { get { return GetCamera(ParametersId.Tv_id); } set { SetCamera(ParametersId.Tv_id, value); } }
         public string Tv_Gui { get { return GetGui(ParametersId.Tv_id, TvList); } set { SetGui(ParametersId.Tv_id, TvList, value); } }
 
         #endregion Values

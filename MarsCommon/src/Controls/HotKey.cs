@@ -58,17 +58,6 @@ namespace Mars.Common.Controls
 			return string.Join("+", parts);
 		}
 
-		public override bool Equals(object obj)
-		{
-			var other = obj as HotKey;
-			return other != null && other.KeyData == KeyData;
-		}
-
-		public override int GetHashCode()
-		{
-			return KeyData.GetHashCode();
-		}
-
 		public static implicit operator string(HotKey hotKey)
 		{
 			return hotKey == null ? null : hotKey.ToString();

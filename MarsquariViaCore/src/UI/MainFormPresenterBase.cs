@@ -103,7 +103,8 @@ namespace Mars.quariVia.Core.UI
 			miLockedMode = AddMenuItem("&Locked mode", Keys.None, ToggleLockedMode);
 			exitSeparator = new MenuItemSeparator();
 
-			menuCamera = new ToolStripDropDownMenu();
+			var cameraItem = new ToolStripMenuItem("&Camera");
+			menuCamera = (ToolStripDropDownMenu)cameraItem.DropDown;
 			menuCamera.Items.AddRange(new ToolStripItem[]
 			{
 				miCapture, miCaptureToClipboard, miUpdateAeAf, new MenuItemSeparator(), miCameraSettings, miLockedMode,
@@ -116,7 +117,7 @@ namespace Mars.quariVia.Core.UI
 			menuProfiles.DropDownItems.AddRange(new ToolStripItem[] { miLoadProfile, AddMenuItem("&Save profile...", Keys.None, SaveProfile) });
 			menuProfiles.DropDownOpening += (s, e) => FillProfiles();
 
-			MainForm.MainMenuStrip.Items.AddRange(new ToolStripItem[] { new ToolStripMenuItem("&Camera") { DropDown = menuCamera }, menuProfiles });
+			MainForm.MainMenuStrip.Items.AddRange(new ToolStripItem[] { cameraItem, menuProfiles });
 		}
 
 		private MenuItemAdapter AddMenuItem(string text, Keys shortcutKeys, Action onClick)
