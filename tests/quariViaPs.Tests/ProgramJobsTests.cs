@@ -33,12 +33,17 @@ namespace quariViaPs.Tests
 			return Directory.Exists(folder) ? Directory.GetFiles(folder).OrderBy(File.GetLastWriteTime).ToArray() : new string[0];
 		}
 
-		private static Color BorderPixelOfNewShot(ProgramRig program, int filesBefore)
+		private static void CaptureFromTheMenu(ProgramRig program, int filesBefore)
 		{
 			PsRig.WaitUntil(() => program.Ui(() => program.MenuItem("Capture").Enabled));
 			program.Click("Capture");
 			PsRig.WaitUntil(() => CapturedFiles().Length == filesBefore + 1);
 			PsRig.WaitUntil(() => program.Ui(() => program.MenuItem("Capture").Enabled));
+		}
+
+		private static Color BorderPixelOfNewShot(ProgramRig program, int filesBefore)
+		{
+			CaptureFromTheMenu(program, filesBefore);
 			using (var shot = new Bitmap(CapturedFiles().Last()))
 				return shot.GetPixel(5, 5);
 		}
@@ -212,9 +217,7 @@ namespace quariViaPs.Tests
 				Assert.Contains("<setting name=\"DisableManualZoom\">True</setting>", File.ReadAllText(Path.Combine(AppInfo.DataDir, "PsGui.settings.xml")));
 
 				program.PressKeys(program.Form, Keys.Control | Keys.Right);
-				int files = CapturedFiles().Length;
-				program.Click("Capture");
-				PsRig.WaitUntil(() => CapturedFiles().Length == files + 1 && program.Ui(() => program.MenuItem("Capture").Enabled));
+				CaptureFromTheMenu(program, CapturedFiles().Length);
 				Assert.Equal(0, PsRig.Camera(SX430).Zoom);
 				Assert.False(program.Ui(() => program.ZoomControl.Enabled));
 
