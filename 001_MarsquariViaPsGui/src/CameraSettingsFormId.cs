@@ -38,6 +38,7 @@ namespace Mars.quariVia.Ps.Gui
 				this.camera.Disposed -= this.CameraDisposed;
 			}
 
+			this.isAcceptUserInput = false;
 			this.camera = camera;
 
 			if (this.camera != null) {

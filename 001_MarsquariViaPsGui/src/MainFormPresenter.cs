@@ -79,6 +79,7 @@ namespace Mars.quariVia.Ps.Gui
 			var      hotKeyValidator = HotKeyValidatorFactory(menuItems);
 			var      zoomOptionsForm = ZoomOptionsFormFactory(hotKeyValidator);
 			DialogResult dialogResult = zoomOptionsForm.ShowDialog(mainForm);
+			zoomOptionsForm.Dispose();
 			if (dialogResult == DialogResult.OK)
 			{
 				HotKeyManager.UnregisterHotKey(settingsCopy.ZoomMinusHotKey);

@@ -121,6 +121,10 @@ namespace quariViaPs.Tests
 				form = ProgramRig.WaitForForm<CameraSettingsFormId>();
 				Assert.Equal(new Point(100, 50), program.Ui(() => form.Location));
 				Assert.True(CoreSettings.Default.CameraSettingsVisible);
+
+				PsRig.PlugOnly();
+				PsRig.WaitUntil(() => program.Ui(() => program.Form.CameraStatus) == "No camera");
+				program.Ui(() => ProgramRig.Control<ComboBox>(form, "cbResolution").SelectedItem = "Medium 2 (2048x1536)");
 			}
 		}
 
