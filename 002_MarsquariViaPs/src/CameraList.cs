@@ -74,7 +74,8 @@ namespace Mars.quariVia.Ps
                         if (!((CameraInfo)cameras[currentCamName]).Device.UsbRegistryInfo.IsAlive)
                         {
                             try { ((CameraInfo)cameras[currentCamName]).Device.Close(); } catch { }
-                            cameras[currentCamName] = new CameraInfo(OpenDevice(allDevices[i]), currentCamName);
+                            try { cameras[currentCamName] = new CameraInfo(OpenDevice(allDevices[i]), currentCamName); }
+                            catch (CantOpenDeviceException) { continue; }
                         }
                         camNames.Remove(currentCamName);
                     }
@@ -83,6 +84,7 @@ namespace Mars.quariVia.Ps
                         CameraInfo info;
                         try { info = new CameraInfo(OpenDevice(allDevices[i]), currentCamName); }
                         catch (CameraInfo.UnknownDevice) { continue; }
+                        catch (CantOpenDeviceException) { continue; }
                         cameraFound = true;
                         cameras[currentCamName] = info;
 

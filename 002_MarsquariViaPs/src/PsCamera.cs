@@ -118,7 +118,7 @@ namespace Mars.quariVia.Ps
                 Log.Error(e.StackTrace);
                 bool camIsAlive = true;
                 int n = 0;
-                while (n < 16 && (camIsAlive = theCamera.isAlive()))
+                while (n < 16 && (camIsAlive = theCamera != null ? theCamera.isAlive() : CameraList.IsCamConnected(cameraInfo.ID)))
                 {
                     Thread.Sleep(500);
                     ++n;
@@ -173,6 +173,7 @@ namespace Mars.quariVia.Ps
             {
                 Log.Error("Old ps module version");
                 CameraError = CameraError.OldPSModule;
+                theCamera.closeSession();
                 DisposeMe();
                 return;
             }
@@ -256,6 +257,7 @@ namespace Mars.quariVia.Ps
                             {
                                 Log.ErrorFormat("Incorrect camera mode: {0}",theCamera.Parameters.ShootingMode_Camera );
                                 CameraError = CameraError.IncorrectMode;
+                                theCamera.closeSession();
                                 DisposeMe();
                                 return;
                             }
@@ -546,7 +548,7 @@ namespace Mars.quariVia.Ps
 
             Action<Thread> dispose = (thread) =>
                 {
-                    if (Thread.CurrentThread.ManagedThreadId != thread.ManagedThreadId)
+                    if (thread.IsAlive && Thread.CurrentThread.ManagedThreadId != thread.ManagedThreadId)
                     {
                         if (!thread.Join(5000))
                         {

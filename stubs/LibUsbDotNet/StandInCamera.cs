@@ -52,7 +52,7 @@ namespace LibUsbDotNet.StandIn
         };
         private readonly List<StoredObject> objects = new List<StoredObject>();
         private readonly Queue<string> log = new Queue<string>();
-        private bool plugged = true;
+        private bool plugged = true, held;
         private bool sessionOpen;
         private string psmVersion = "2.1.5";
         private string firmwareVersion = "GM1.00A";
@@ -75,6 +75,7 @@ namespace LibUsbDotNet.StandIn
         public string PSmVersion { get { lock (sync) return psmVersion; } set { lock (sync) psmVersion = value; } }
         public int Mode { get { lock (sync) return mode; } set { lock (sync) mode = value; } } // 1 = rec
         public int BatteryRaw { get { lock (sync) return batteryRaw; } set { lock (sync) batteryRaw = value; } }
+        public bool HeldByAnotherProgram { get { lock (sync) return held; } set { lock (sync) held = value; } } // it can't be opened
         public int Zoom { get { lock (sync) return zoom; } }
         public int AeAfUpdates { get { lock (sync) return aeAfUpdates; } } // UpdateAEAF commands received
         public int ObjectCount { get { lock (sync) return objects.Count; } }

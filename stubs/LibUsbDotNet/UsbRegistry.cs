@@ -27,7 +27,7 @@ namespace LibUsbDotNet.Main
 
         public bool Open(out UsbDevice usbDevice)
         {
-            usbDevice = camera.IsPlugged ? new UsbDevice(camera, this) : null;
+            usbDevice = camera.IsPlugged && !camera.HeldByAnotherProgram ? new UsbDevice(camera, this) : null;
             return usbDevice != null;
         }
     }

@@ -50,6 +50,10 @@ namespace quariViaPs.Tests
 					Assert.Equal(2, rig.List.Get().Count);
 				}
 			}
+
+			PsRig.PlugOnly(SX430, A1400);
+			PsRig.Camera(SX430).HeldByAnotherProgram = true;
+			Assert.Equal(new[] { A1400 }, new CameraList().Get().Select(c => c.Name).ToArray());
 		}
 
 		[Fact]
@@ -74,6 +78,12 @@ namespace quariViaPs.Tests
 				rig.Controller.Camera.GetCameraInfo(out model, out firmware, out module);
 				Assert.Equal(new[] { SX430, "GM1.00A", "2.1.5" }, new[] { model, firmware, module });
 				Assert.Equal(rig.List.Get().Single().ID, Mars.quariVia.Core.Properties.Settings.Default.CameraName);
+
+				var unstarted = new PsCamera((CameraInfo)rig.List.Get().Single());
+				bool disposed = false;
+				unstarted.Disposed += (s, e) => disposed = true;
+				unstarted.Dispose();
+				Assert.True(disposed);
 			}
 		}
 
@@ -120,6 +130,21 @@ namespace quariViaPs.Tests
 				{
 					Assert.Equal(new Size(640, 480), image.Size);
 					Assert.Contains(Enumerable.Range(0, 640), x => IsClose(DemoTextProcessor.DemoColor, image.GetPixel(x, 240)));
+				}
+
+				string temp = Mars.Common.AppInfo.TempDir, aside = temp + ".aside";
+				Directory.Move(temp, aside);
+				try
+				{
+					System.Diagnostics.Process.Start("ln", "-s /proc/self " + temp).WaitForExit(); // a folder no one can write to
+					rig.Controller.CaptureImage(new FileCaptureDestination());
+					Assert.Equal(CameraError.FatalError, PsRig.Take(rig.Errors));
+					Assert.Equal(objects + 1, camera.ObjectCount);
+				}
+				finally
+				{
+					File.Delete(temp);
+					Directory.Move(aside, temp);
 				}
 			}
 		}

@@ -332,9 +332,9 @@ namespace Mars.quariVia.Ps.Camera
 		{
 			Log.Debug("GetObjectHandles");
 			UInt16 resp;
+			UInt32[] parms = new UInt32[] { GetStorageIds(), 0, 0 };
 			IntPtr sendData = Marshal.AllocHGlobal(5 * 4);
 			IntPtr data = Marshal.AllocHGlobal(40 * 512);
-			UInt32[] parms = new UInt32[] { GetStorageIds(), 0, 0 };
 			int rc = PtpAction(1, (UInt16)PTPContainer.PTPOperationCode.GetObjectHandles, parms, (uint)parms.Length, null, 0, out resp, sendData, data, 40 * 512);
 			Log.Debug("GetObjectHandles: after transaction");
 			Marshal.FreeHGlobal(sendData);
@@ -472,14 +472,14 @@ namespace Mars.quariVia.Ps.Camera
 			Marshal.Copy(data, bytes, 0, fi.fileSize);
 			Marshal.FreeHGlobal(data);
 
-			// remove file from device
-			removeFile(fi.handle);
-
 			// write file to output path
 			using (var writer = new BinaryWriter(File.Open(outputFileName, FileMode.Create)))
 			{
 				writer.Write(bytes);
 			}
+
+			// remove file from device
+			removeFile(fi.handle);
 		}
 
 		/// <summary>
@@ -1409,7 +1409,9 @@ namespace Mars.quariVia.Ps.Camera
 			int newWidth = (int)Math.Round(vs.bitmap_height * 1.33333333 * pic_size_factor);
 			int newHeight = (int)(vs.bitmap_height * pic_size_factor);
 			Bitmap rszBmp = new Bitmap(newWidth, newHeight, PixelFormat.Format24bppRgb);
-			Graphics.FromImage(rszBmp).DrawImage(bmp, 0, 0, rszBmp.Width, rszBmp.Height);
+			using (Graphics graphics = Graphics.FromImage(rszBmp))
+				graphics.DrawImage(bmp, 0, 0, rszBmp.Width, rszBmp.Height);
+			bmp.Dispose();
 
 			return rszBmp;
 		}
