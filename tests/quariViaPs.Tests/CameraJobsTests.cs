@@ -132,6 +132,13 @@ namespace quariViaPs.Tests
 					Assert.Contains(Enumerable.Range(0, 640), x => IsClose(DemoTextProcessor.DemoColor, image.GetPixel(x, 240)));
 				}
 
+				string downloaded = null;
+				rig.Controller.ImageCaptured += (s, e) => downloaded = e.Data;
+				Mars.quariVia.Core.Properties.Settings.Default.CaptureFolder = shot; // a file: the folder can't be made
+				rig.Controller.CaptureImage(new FileCaptureDestination());
+				Assert.Equal(CaptureResult.CameraProcessingFailed, PsRig.Take(rig.Captures));
+				Assert.True(File.Exists(downloaded));
+
 				string temp = Mars.Common.AppInfo.TempDir, aside = temp + ".aside";
 				Directory.Move(temp, aside);
 				try

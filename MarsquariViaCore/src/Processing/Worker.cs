@@ -45,12 +45,12 @@ namespace Mars.quariVia.Core.Processing
 		public CaptureResult ProcessCaptured(string fileName, ICaptureDestination destination)
 		{
 			var shot = (Bitmap)Image.FromStream(new MemoryStream(File.ReadAllBytes(fileName)));
-			File.Delete(fileName);
 
 			using (Bitmap image = DemoText.Process(BackgroundCorrection.Process(shot)))
 			{
 				destination.Put(image);
 			}
+			File.Delete(fileName);
 			return CaptureResult.Success;
 		}
 	}
