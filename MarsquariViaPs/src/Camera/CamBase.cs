@@ -1157,7 +1157,7 @@ namespace Mars.quariVia.Ps.Camera
 		{
 			foreach (DateTime t in f)
 				while (DateTime.Now < t)
-					Thread.Sleep(batteryLevelEMALen);
+					Thread.Sleep(50);
 		}
 
 		/// <summary>
