@@ -1140,7 +1140,7 @@ namespace Mars.quariVia.Ps.Camera
 			int answLen = 256;
 			IntPtr data = Marshal.AllocHGlobal(answLen);
 			UInt32[] parms = new UInt32[] { propId };
-			int rc = PtpAction(1, (UInt16)PTPContainer.PTPOperationCode.GetDevicePropValue1, parms, (uint)parms.Length, null, 0, out resp, sendData, data, (UInt32)answLen);
+			int rc = PtpAction(1, (UInt16)PTPContainer.PTPOperationCode.GetDevicePropValue, parms, (uint)parms.Length, null, 0, out resp, sendData, data, (UInt32)answLen);
 
 			Marshal.FreeHGlobal(sendData);
 			int[] res = new int[1];

@@ -14,8 +14,7 @@ namespace Mars.quariVia.Ps.Camera.Sys
 			GetObjectInfo = 0x1008,
 			GetObject = 0x1009,
 			DeleteObject = 0x100B,
-			GetDevicePropValue = 0x1015,
-			GetDevicePropValue1 = GetDevicePropValue
+			GetDevicePropValue = 0x1015
 		}
 
 		public enum PTPContainerType : ushort
