@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using Mars.quariVia.Ps.Camera.Sys;
 
 namespace Mars.quariVia.Ps.Camera
 {
@@ -161,7 +162,7 @@ namespace Mars.quariVia.Ps.Camera
             };
 
             var gotData = PtpAction(2,
-                0x9999, param, (uint)param.Length,
+                (ushort)PSmPTPContainer.PTPOperationCode.PSmCommand, param, (uint)param.Length,
                 null, 0,
                 out respCode, ptr, IntPtr.Zero, 0);
 

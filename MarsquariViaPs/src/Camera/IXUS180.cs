@@ -1,6 +1,7 @@
 using System;
 using Mars.Common;
 using Mars.Common.Logging;
+using Mars.quariVia.Ps.Camera.Sys;
 
 namespace Mars.quariVia.Ps.Camera
 {
@@ -220,7 +221,7 @@ namespace Mars.quariVia.Ps.Camera
 
             uint pm1 = unchecked((uint)0x00000082);
             var prms = new[] { pm1, param_id, val };
-            var res = PtpAction(2, 0x9999, prms, (uint)prms.Length, null, 0, out resCode, dataSendPointer, IntPtr.Zero, 0);
+            var res = PtpAction(2, (ushort)PSmPTPContainer.PTPOperationCode.PSmCommand, prms, (uint)prms.Length, null, 0, out resCode, dataSendPointer, IntPtr.Zero, 0);
 
             System.Runtime.InteropServices.Marshal.FreeHGlobal(dataSendPointer);
 

@@ -1,6 +1,7 @@
 using System;
 using Mars.Common.Logging;
 using System.Runtime.InteropServices;
+using Mars.quariVia.Ps.Camera.Sys;
 
 namespace Mars.quariVia.Ps.Camera
 {
@@ -240,7 +241,7 @@ namespace Mars.quariVia.Ps.Camera
                 130, param_id, val
             };
 
-            int PtpResult = PtpAction(2, 0x9999, args, (uint)args.Length, null, 0,
+            int PtpResult = PtpAction(2, (ushort)PSmPTPContainer.PTPOperationCode.PSmCommand, args, (uint)args.Length, null, 0,
                 out result, inputParams, IntPtr.Zero, 0);
 
             Marshal.FreeHGlobal(inputParams);
