@@ -172,7 +172,7 @@ namespace Mars.quariVia.Ps.Camera
             ushort respCode;
             var ptr = Marshal.AllocHGlobal(sizeof(Int32) * 5);
             var param = new uint[] {
-                (uint)0x82,
+                0x82,
                 param_id,
                 (uint)val
             };

@@ -92,17 +92,17 @@ namespace Mars.quariVia.Ps.Camera
         public override void loadParams()
         {
             Parameters.Zoom_Camera = getZoom();
-            Parameters.MeteringType_Camera = (int) readPropety(meteringTypeNum);
-            Parameters.Resolution_Camera = (int) readPropety(resolutionNum);
-            Parameters.ImageQuality_Camera = (int) readPropety(imageQualityNum);
-            Parameters.WhiteBalance_Camera = (int) readPropety(whiteBalanceNum);
-            Parameters.ISOSpeed_Camera = (int) readPropety(isoSpeedNum);
-            Parameters.FocusingZone_Camera = (int) readPropety(focusingZoneNum);
-            Parameters.FlashMode_Camera = (int) readPropety(flashModeNum);
-            Parameters.ExpComp_Camera = (int) readPropety(expCompNum);
-            Parameters.FlashComp_Camera = (int) readPropety(flashCompNum);
-            Parameters.RedEyeCorr_Camera = (int) readPropety(redEyeCorrNum);
-            Parameters.RedEyeLamp_Camera = (int) readPropety(redEyeLampNum);
+            Parameters.MeteringType_Camera = readPropety(meteringTypeNum);
+            Parameters.Resolution_Camera = readPropety(resolutionNum);
+            Parameters.ImageQuality_Camera = readPropety(imageQualityNum);
+            Parameters.WhiteBalance_Camera = readPropety(whiteBalanceNum);
+            Parameters.ISOSpeed_Camera = readPropety(isoSpeedNum);
+            Parameters.FocusingZone_Camera = readPropety(focusingZoneNum);
+            Parameters.FlashMode_Camera = readPropety(flashModeNum);
+            Parameters.ExpComp_Camera = readPropety(expCompNum);
+            Parameters.FlashComp_Camera = readPropety(flashCompNum);
+            Parameters.RedEyeCorr_Camera = readPropety(redEyeCorrNum);
+            Parameters.RedEyeLamp_Camera = readPropety(redEyeLampNum);
             Parameters.BatteryLevel_Camera = LoadBatteryLevel();
             Parameters.FlashPower_Camera = LoadFlashPower();
             updateShootingMode();
@@ -119,7 +119,7 @@ namespace Mars.quariVia.Ps.Camera
         protected void updateShootingMode()
         {
             ParametersData.ShootingMode shootingMode;
-            switch ((int) readPropety(shootingModeNum))
+            switch (readPropety(shootingModeNum))
             {
                 case 0x8000:
                     shootingMode = ParametersData.ShootingMode.AUTO;
@@ -207,8 +207,7 @@ namespace Mars.quariVia.Ps.Camera
             ushort resCode;
             var dataSendPointer = System.Runtime.InteropServices.Marshal.AllocHGlobal(4*5);
 
-            uint pm1 = unchecked ((uint) 0x00000082);
-            var prms = new[] {pm1, param_id, val};
+            var prms = new uint[] { 0x82, param_id, val };
             var res = PtpAction(2, (ushort)PSmPTPContainer.PTPOperationCode.PSmCommand, prms, (uint) prms.Length, null, 0, out resCode, dataSendPointer, IntPtr.Zero, 0);
 
             System.Runtime.InteropServices.Marshal.FreeHGlobal(dataSendPointer);
