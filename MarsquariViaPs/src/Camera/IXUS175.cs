@@ -202,7 +202,7 @@ namespace Mars.quariVia.Ps.Camera
                     val = Parameters.RedEyeLamp_Camera;
                     break;
             }
-            Log.DebugFormat("{0} setParam: {1}, {2}", "IXUS175", id, val);
+            Log.DebugFormat("IXUS175 setParam: {0}, {1}", id, val);
             setParamLow(dNum, (uint) val);
             if (id == ParametersData.ParametersId.ExpComp_id)
             {

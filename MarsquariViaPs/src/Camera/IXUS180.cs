@@ -206,7 +206,7 @@ namespace Mars.quariVia.Ps.Camera
                     val = Parameters.RedEyeLamp_Camera;
                     break;
             }
-            Log.DebugFormat("{0} setParam: {1}, {2}", "IXUS180", id, val);
+            Log.DebugFormat("IXUS180 setParam: {0}, {1}", id, val);
             setParamLow(dNum, (uint) val);
             if (id == ParametersData.ParametersId.ExpComp_id)
             {
