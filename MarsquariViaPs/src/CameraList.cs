@@ -61,7 +61,7 @@ namespace Mars.quariVia.Ps
 
         private void DoUpdate()
         {
-            bool? cameraFound = false;
+            bool cameraFound = false;
             HashSet<string> camNames = new HashSet<string>(cameras.Keys);
             UsbRegDeviceList allDevices = UsbDevice.AllDevices;
             for (int i = 0; i < allDevices.Count; ++i)
@@ -100,9 +100,9 @@ namespace Mars.quariVia.Ps
                 cameras.Remove(name);
             }
 
-            if (cameraFound ?? false)
+            if (cameraFound)
             {
-                this.cameraFound.OnNext((bool)cameraFound);
+                this.cameraFound.OnNext(cameraFound);
                 cameraReady.OnNext(Unit.Default);
             }
         }
