@@ -16,7 +16,7 @@ namespace Mars.quariVia.Ps
 {
     public class ApplicationController : ApplicationControllerBase
     {
-        public ICameraErrorHanlder CameraErrorHandler { get; set; }
+        public ICameraErrorHandler CameraErrorHandler { get; set; }
 
         private AbstractCamera camera;
         private readonly Subject<Unit> cameraPropertyChanged = new Subject<Unit>();

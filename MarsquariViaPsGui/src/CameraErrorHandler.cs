@@ -11,7 +11,7 @@ namespace Mars.quariVia.Ps.Gui
 	/// <summary>
 	/// Tells the user why the camera was disconnected; asks after a fatal error whether to reconnect
 	/// </summary>
-	internal class CameraErrorHandler : ICameraErrorHanlder, IService
+	internal class CameraErrorHandler : ICameraErrorHandler, IService
 	{
 		public Func<FatalErrorDialog> FatalErrorDialogFactory { get; set; }
 

@@ -23,7 +23,7 @@ namespace quariViaPs.Tests
 	/// <summary>
 	/// Stand-in cameras plugged in, and the camera list and application controller joined as the program joins them
 	/// </summary>
-	public sealed class PsRig : IDisposable, ICameraErrorHanlder
+	public sealed class PsRig : IDisposable, ICameraErrorHandler
 	{
 		public static readonly TimeSpan Timeout = TimeSpan.FromSeconds(20);
 

@@ -6,7 +6,7 @@ namespace Mars.quariVia.Ps
     /// <summary>
     /// Tells the user why the camera was disconnected and whether to connect it again
     /// </summary>
-    public interface ICameraErrorHanlder
+    public interface ICameraErrorHandler
     {
         /// <param name="error">Reason of the disconnection</param>
         /// <param name="manualExpositionType">Manual exposition support of the camera; valid only during the call</param>
