@@ -718,15 +718,15 @@ namespace Mars.quariVia.Ps.Camera
 		/// </summary>
 		public virtual void loadParams()
 		{
-			Parameters.FlashMode_Camera = readPropety(0x8f);
-			Parameters.FocusingZone_Camera = readPropety(6);
-			Parameters.ImageQuality_Camera = readPropety(0x39);
-			Parameters.ISOSpeed_Camera = readPropety(0x95);
-			Parameters.MeteringType_Camera = readPropety(0x9b);
-			Parameters.Resolution_Camera = readPropety(0xdc);
-			Parameters.WhiteBalance_Camera = readPropety(0x10e);
-			Parameters.RedEyeCorr_Camera = readPropety(0xda);
-			Parameters.RedEyeLamp_Camera = readPropety(0xd7);
+			Parameters.FlashMode_Camera = readProperty(0x8f);
+			Parameters.FocusingZone_Camera = readProperty(6);
+			Parameters.ImageQuality_Camera = readProperty(0x39);
+			Parameters.ISOSpeed_Camera = readProperty(0x95);
+			Parameters.MeteringType_Camera = readProperty(0x9b);
+			Parameters.Resolution_Camera = readProperty(0xdc);
+			Parameters.WhiteBalance_Camera = readProperty(0x10e);
+			Parameters.RedEyeCorr_Camera = readProperty(0xda);
+			Parameters.RedEyeLamp_Camera = readProperty(0xd7);
 			Parameters.Zoom_Camera = getZoom();
 			Parameters.BatteryLevel_Camera = LoadBatteryLevel();
 			Parameters.FlashPower_Camera = LoadFlashPower();
@@ -831,9 +831,9 @@ namespace Mars.quariVia.Ps.Camera
 			GetFlashPowerPropNums(out flashAdjustMode, out flashManualOutput);
 
 			int unknown;
-			if (readPropety(flashAdjustMode) == 0)
+			if (readProperty(flashAdjustMode) == 0)
 				return 0;
-			switch (unknown = readPropety(flashManualOutput))
+			switch (unknown = readProperty(flashManualOutput))
 			{
 				case 0:
 					return 1;
@@ -1108,7 +1108,7 @@ namespace Mars.quariVia.Ps.Camera
 		/// </summary>
 		/// <param name="propId">Идентификатор собственного свойства камеры Canon</param>
 		/// <returns>Значение свойства по идентификатору</returns>
-		public int readPropety(UInt32 propId)
+		public int readProperty(UInt32 propId)
 		{
 			UInt16 resp;
 			IntPtr sendData = Marshal.AllocHGlobal(20);
@@ -1123,7 +1123,7 @@ namespace Mars.quariVia.Ps.Camera
 			Marshal.FreeHGlobal(data);
 
 			if (rc == 0)
-				throw new CamException(string.Format("readPropety failed: propId - {0}, code - {1}", propId, resp));
+				throw new CamException(string.Format("readProperty failed: propId - {0}, code - {1}", propId, resp));
 
 			return res[0];
 		}
@@ -1133,7 +1133,7 @@ namespace Mars.quariVia.Ps.Camera
 		/// </summary>
 		/// <param name="propId">Идентификатор PTP свойства камеры Canon</param>
 		/// <returns>Значение свойства по идентификатору</returns>
-		public int readPTPPropety(UInt32 propId)
+		public int readPTPProperty(UInt32 propId)
 		{
 			UInt16 resp;
 			IntPtr sendData = Marshal.AllocHGlobal(20);
@@ -1148,7 +1148,7 @@ namespace Mars.quariVia.Ps.Camera
 			Marshal.FreeHGlobal(data);
 
 			if (rc == 0)
-				throw new CamException(string.Format("readPTPPropety failed: propId - {0}, code - {1}", propId, resp));
+				throw new CamException(string.Format("readPTPProperty failed: propId - {0}, code - {1}", propId, resp));
 
 			return res[0];
 		}

@@ -113,18 +113,18 @@ namespace Mars.quariVia.Ps.Camera
         public override void loadParams()
         {
             Parameters.Zoom_Camera = getZoom();
-            Parameters.MeteringType_Camera = readPropety(meteringTypeNum);
-            Parameters.Resolution_Camera = readPropety(resolutionNum);
-            Parameters.ImageQuality_Camera = readPropety(imageQualityNum);
-            Parameters.WhiteBalance_Camera = readPropety(whiteBalanceNum);
-            Parameters.ISOSpeed_Camera = readPropety(isoSpeedNum);
-            Parameters.FocusingZone_Camera = readPropety(focusingZoneNum);
-            Parameters.FlashMode_Camera = readPropety(flashModeNum);
-            Parameters.ExpComp_Camera = readPropety(expCompNum);
-            Parameters.FlashComp_Camera = readPropety(flashCompNum);
+            Parameters.MeteringType_Camera = readProperty(meteringTypeNum);
+            Parameters.Resolution_Camera = readProperty(resolutionNum);
+            Parameters.ImageQuality_Camera = readProperty(imageQualityNum);
+            Parameters.WhiteBalance_Camera = readProperty(whiteBalanceNum);
+            Parameters.ISOSpeed_Camera = readProperty(isoSpeedNum);
+            Parameters.FocusingZone_Camera = readProperty(focusingZoneNum);
+            Parameters.FlashMode_Camera = readProperty(flashModeNum);
+            Parameters.ExpComp_Camera = readProperty(expCompNum);
+            Parameters.FlashComp_Camera = readProperty(flashCompNum);
 
-            Parameters.RedEyeCorr_Camera = readPropety(redEyeCorrNum);
-            Parameters.RedEyeLamp_Camera = readPropety(redEyeLampNum);
+            Parameters.RedEyeCorr_Camera = readProperty(redEyeCorrNum);
+            Parameters.RedEyeLamp_Camera = readProperty(redEyeLampNum);
 
             Parameters.BatteryLevel_Camera = LoadBatteryLevel();
             Parameters.FlashPower_Camera = LoadFlashPower();
@@ -148,7 +148,7 @@ namespace Mars.quariVia.Ps.Camera
         protected void updateShootingMode()
         {
             ParametersData.ShootingMode mode;
-            switch (readPropety(shootingModeNum))
+            switch (readProperty(shootingModeNum))
             {
                 case 0x8000:
                     mode = ParametersData.ShootingMode.AUTO;
