@@ -154,60 +154,60 @@ namespace Mars.quariVia.Ps.Camera
                 return;
             }
 
-            uint dNum = 0;
+            uint param_id = 0;
             int val = 0;
             switch (id)
             {
                 case ParametersData.ParametersId.FlashMode_id:
-                    dNum = flashModeNum;
+                    param_id = flashModeNum;
                     val = Parameters.FlashMode_Camera;
                     break;
                 case ParametersData.ParametersId.FocusingZone_id:
-                    dNum = focusingZoneNum;
+                    param_id = focusingZoneNum;
                     val = Parameters.FocusingZone_Camera;
                     break;
                 case ParametersData.ParametersId.ImageQuality_id:
-                    dNum = imageQualityNum;
+                    param_id = imageQualityNum;
                     val = Parameters.ImageQuality_Camera;
                     break;
                 case ParametersData.ParametersId.ISOSpeed_id:
-                    dNum = isoSpeedNum;
+                    param_id = isoSpeedNum;
                     val = Parameters.ISOSpeed_Camera;
                     break;
                 case ParametersData.ParametersId.MeteringType_id:
-                    dNum = meteringTypeNum;
+                    param_id = meteringTypeNum;
                     val = Parameters.MeteringType_Camera;
                     break;
                 case ParametersData.ParametersId.Resolution_id:
-                    dNum = resolutionNum;
+                    param_id = resolutionNum;
                     val = Parameters.Resolution_Camera;
                     break;
                 case ParametersData.ParametersId.WhiteBalance_id:
-                    dNum = whiteBalanceNum;
+                    param_id = whiteBalanceNum;
                     val = Parameters.WhiteBalance_Camera;
                     break;
                 case ParametersData.ParametersId.Zoom_id:
                     runContFunc(setZoomFromParam());
                     return;
                 case ParametersData.ParametersId.ExpComp_id:
-                    dNum = expCompNum;
+                    param_id = expCompNum;
                     val = Parameters.ExpComp_Camera;
                     break;
                 case ParametersData.ParametersId.FlashComp_id:
-                    dNum = flashCompNum;
+                    param_id = flashCompNum;
                     val = Parameters.FlashComp_Camera;
                     break;
                 case ParametersData.ParametersId.RedEyeComp_id:
-                    dNum = redEyeCorrNum;
+                    param_id = redEyeCorrNum;
                     val = Parameters.RedEyeCorr_Camera;
                     break;
                 case ParametersData.ParametersId.RedEyeLamp_id:
-                    dNum = redEyeLampNum;
+                    param_id = redEyeLampNum;
                     val = Parameters.RedEyeLamp_Camera;
                     break;
             }
             Log.DebugFormat("IXUS185 setParam: {0}, {1}", id, val);
-            setParamLow(dNum, (uint) val);
+            setParamLow(param_id, (uint) val);
             if (id == ParametersData.ParametersId.ExpComp_id)
             {
                 setParamLow(expCompNum2, (uint) val);
