@@ -166,7 +166,7 @@ namespace Mars.quariVia.Ps
                         var v = int.Parse(s);
                         return new {cv = v, pv = p, greater = v > p};
                     })
-                .SkipWhile(cvtv => cvtv.cv == cvtv.pv)
+                .SkipWhile(versionPart => versionPart.cv == versionPart.pv)
                 .FirstOrDefault();
 
             if (inferior!=null && !inferior.greater)

@@ -339,19 +339,19 @@ namespace Mars.quariVia.Ps.Camera
 			Log.Debug("GetObjectHandles: after transaction");
 			Marshal.FreeHGlobal(sendData);
 
-			int[] aa = new int[5 * 1024];
-			Marshal.Copy(data, aa, 0, 5 * 1024);
+			int[] handleArray = new int[5 * 1024];
+			Marshal.Copy(data, handleArray, 0, 5 * 1024);
 			Marshal.FreeHGlobal(data);
 
 			if (rc == 0)
 				throw new CamException(string.Format("getObjectHandles failed: code - {0}", resp));
 
-			if (aa[0] >= 5 * 1024)
+			if (handleArray[0] >= 5 * 1024)
 				throw new CamException(string.Format("getObjectHandles failed: to many objects"));
 
-			UInt32[] handles = new UInt32[aa[0]];
-			for (int i = 0; i < aa[0]; i++)
-				handles[i] = (UInt32)aa[i + 1];
+			UInt32[] handles = new UInt32[handleArray[0]];
+			for (int i = 0; i < handleArray[0]; i++)
+				handles[i] = (UInt32)handleArray[i + 1];
 
 			return handles;
 		}
